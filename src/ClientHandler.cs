@@ -1,0 +1,102 @@
+using NezBomber.Library;
+using System;
+using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace NezBomber.Server
+{
+    class ClientHandler
+    {
+        private TcpClient myClient;
+        private NetworkStream stream;
+
+        private BinaryFormatter bfmt = NezBomberServer.bfmt;
+
+        private int maxNumOfClients = NezBomberServer.maxNumOfClients;
+        private int _clientNumber;
+        public int myClientNumber
+        {
+            get { return _clientNumber; }
+            set { _clientNumber = value; }
+        }
+
+        public static bool startGame;
+
+        public ClientHandler(TcpClient client, int _clientNumber)
+        {
+            myClient = client;
+            myClientNumber = _clientNumber;
+            stream = myClient.GetStream();
+        }
+
+        public void Send(object response)
+        {
+            lock (stream)
+            {
+                bfmt.Serialize(stream, response);
+            }
+        }
+
+        public void Run()
+        {
+            NetworkStream ns = myClient.GetStream();
+            //Sends startLocations for drawing and bricks for drawing
+            bfmt.Serialize(ns, NezBomberServer.startLocations);
+            bfmt.Serialize(ns, NezBomberServer.bricks);
+
+            bfmt.Serialize(ns, new ClientSetup(myClientNumber, maxNumOfClients));
+
+            Console.WriteLine("Player number send : " + myClientNumber);
+
+            while (!startGame) { }
+
+            //Starts the game for the client
+            bfmt.Serialize(ns, new StartGame());
+            
+            bool end = false;
+            while (!end)
+            {
+                if (ns.DataAvailable)
+                {
+                    try
+                    {
+                        object obj = bfmt.Deserialize(ns);
+
+                        if(obj is Bomb)
+                        {
+                            Bomb bomb = obj as Bomb;
+
+                            NezBomberServer.bombList.Add(bomb);
+
+                            Console.WriteLine("Recieved a new bomb");
+                            NezBomberServer.BroadCastMessage(bomb);
+                        }
+                        if (obj is PlayerPosition)
+                        {
+                            PlayerPosition position = obj as PlayerPosition;
+
+                            NezBomberServer.playerPositionList.Add(position);
+
+                            Console.WriteLine("Recieved a new Player Position");
+                            NezBomberServer.BroadCastMessage(position);
+                        }
+                        if(obj is RemoveCollectable)
+                        {
+                            RemoveCollectable remove = obj as RemoveCollectable;
+
+                            NezBomberServer.collectableList.Add(remove);
+
+                            Console.WriteLine("Recieved a remove collectable");
+                            NezBomberServer.BroadCastMessage(remove);
+                        }
+                    }
+                    catch { }
+                }
+            }
+
+            myClient.Close();
+
+        }
+
+    }
+}
