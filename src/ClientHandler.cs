@@ -20,7 +20,7 @@ namespace NezBomber.Server
             set { _clientNumber = value; }
         }
 
-        public static bool startGame;
+        public static volatile bool startGame;
 
         public ClientHandler(TcpClient client, int _clientNumber)
         {

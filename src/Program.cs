@@ -122,7 +122,7 @@ namespace NezBomber.Server
                         clientThread.Start();
 
                         Console.WriteLine("Player Number : {0}", clientNumber);
-                        Console.WriteLine("Players to connect : {0}", (maxNumOfClients - clientNumber));
+                        Console.WriteLine("Players to connect : {0}", (maxNumOfClients - clientNumber - 1));
                         Console.WriteLine();
 
                         clientNumber++;
