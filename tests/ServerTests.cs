@@ -3,8 +3,8 @@ using System;
 using System.Diagnostics;
 using System.Net.Sockets;
 using System.Runtime.Serialization.Formatters.Binary;
-using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace NezBomber.Tests
@@ -13,7 +13,6 @@ namespace NezBomber.Tests
     public class ServerTests : IDisposable
     {
         private BinaryFormatter bfmt = new BinaryFormatter();
-        private StringBuilder output = new StringBuilder();
         private Process server;
 
         public void Dispose()
@@ -21,18 +20,10 @@ namespace NezBomber.Tests
             server?.Kill();
         }
 
-        private string Output()
-        {
-            lock (output) { return output.ToString(); }
-        }
-
+        //Reads the server's output up to a line that holds the text, for at most 10 s
         private void WaitForOutput(string text)
         {
-            for (int i = 0; i < 100 && !Output().Contains(text); i++)
-            {
-                Thread.Sleep(100);
-            }
-            Assert.Contains(text, Output());
+            Assert.True(Task.Run(() => { while (!server.StandardOutput.ReadLine().Contains(text)) { } }).Wait(10000), text);
         }
 
         private object Read(TcpClient client)
@@ -60,8 +51,6 @@ namespace NezBomber.Tests
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true
             });
-            server.OutputDataReceived += (sender, e) => { lock (output) { output.AppendLine(e.Data); } };
-            server.BeginOutputReadLine();
             server.StandardInput.WriteLine(2);
             WaitForOutput("Waiting for players to connect");
 
