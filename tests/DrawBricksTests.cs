@@ -17,7 +17,7 @@ namespace NezBomber.Tests
                 int x = start[i, 0], y = start[i, 1], dx = x == 0 ? 1 : -1, dy = y == 0 ? 1 : -1;
                 Assert.False(bricks[x, y] || bricks[x + dx, y] || bricks[x, y + dy]);
             }
-            //About half of the other tiles hold a brick
+            //About half of the tiles hold a brick
             Assert.InRange(bricks.Cast<bool>().Count(brick => brick), bricks.Length / 4, bricks.Length * 3 / 4);
         }
     }
