@@ -33,7 +33,12 @@ namespace NezBomber.Server
         {
             lock (stream)
             {
-                bfmt.Serialize(stream, response);
+                //A player that has left misses the message
+                try
+                {
+                    bfmt.Serialize(stream, response);
+                }
+                catch { }
             }
         }
 
@@ -41,22 +46,23 @@ namespace NezBomber.Server
         {
             NetworkStream ns = myClient.GetStream();
             //Sends startLocations for drawing and bricks for drawing
-            bfmt.Serialize(ns, NezBomberServer.startLocations);
-            bfmt.Serialize(ns, NezBomberServer.bricks);
+            Send(NezBomberServer.startLocations);
+            Send(NezBomberServer.bricks);
 
-            bfmt.Serialize(ns, new ClientSetup(myClientNumber, maxNumOfClients));
+            Send(new ClientSetup(myClientNumber, maxNumOfClients));
 
             Console.WriteLine("Player number send : " + myClientNumber);
 
             while (!startGame) { }
 
             //Starts the game for the client
-            bfmt.Serialize(ns, new StartGame());
+            Send(new StartGame());
             
             bool end = false;
             while (!end)
             {
-                if (ns.DataAvailable)
+                //Readable with no data once the player has left
+                if (ns.DataAvailable || myClient.Client.Poll(0, SelectMode.SelectRead))
                 {
                     try
                     {
@@ -66,7 +72,7 @@ namespace NezBomber.Server
                         {
                             Bomb bomb = obj as Bomb;
 
-                            NezBomberServer.bombList.Add(bomb);
+                            lock (NezBomberServer.bombList) NezBomberServer.bombList.Add(bomb);
 
                             Console.WriteLine("Recieved a new bomb");
                             NezBomberServer.BroadCastMessage(bomb);
@@ -75,7 +81,7 @@ namespace NezBomber.Server
                         {
                             PlayerPosition position = obj as PlayerPosition;
 
-                            NezBomberServer.playerPositionList.Add(position);
+                            lock (NezBomberServer.playerPositionList) NezBomberServer.playerPositionList.Add(position);
 
                             Console.WriteLine("Recieved a new Player Position");
                             NezBomberServer.BroadCastMessage(position);
@@ -84,13 +90,13 @@ namespace NezBomber.Server
                         {
                             RemoveCollectable remove = obj as RemoveCollectable;
 
-                            NezBomberServer.collectableList.Add(remove);
+                            lock (NezBomberServer.collectableList) NezBomberServer.collectableList.Add(remove);
 
                             Console.WriteLine("Recieved a remove collectable");
                             NezBomberServer.BroadCastMessage(remove);
                         }
                     }
-                    catch { }
+                    catch { end = true; }
                 }
             }
 

@@ -26,7 +26,7 @@ namespace NezBomber.Server
 
         public static int clientNumber = 0;
 
-        public static BinaryFormatter bfmt = new BinaryFormatter();
+        public static BinaryFormatter bfmt = new BinaryFormatter { Binder = new LibraryBinder() };
 
         //This is a list containing all the players
         public static List<ClientHandler> players = new List<ClientHandler>();
@@ -50,7 +50,7 @@ namespace NezBomber.Server
                     }
                 }
 
-                bombList.Remove(response1);
+                lock (bombList) bombList.Remove(response1);
             }
 
             if(response is PlayerPosition)
@@ -65,7 +65,7 @@ namespace NezBomber.Server
                     }
                 }
 
-                playerPositionList.Remove(response1);
+                lock (playerPositionList) playerPositionList.Remove(response1);
             }
 
             if (response is RemoveCollectable)
@@ -80,7 +80,7 @@ namespace NezBomber.Server
                     }
                 }
 
-                collectableList.Remove(response1);
+                lock (collectableList) collectableList.Remove(response1);
             }
         }
 
@@ -126,6 +126,10 @@ namespace NezBomber.Server
                         Console.WriteLine();
 
                         clientNumber++;
+                    }
+                    else
+                    {
+                        client.Close();
                     }
 
                     if (clientNumber == maxNumOfClients)

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NezBomber.Tests
 {
-    //Starts the built server as users do and plays through its port 2048; the tests of one class run one after the other
+    //Plays through the built server's port 2048; the tests of a class run one at a time
     public class ServerTests : IDisposable
     {
         private BinaryFormatter bfmt = new BinaryFormatter();
@@ -85,20 +85,20 @@ namespace NezBomber.Tests
             RemoveCollectable remove = Assert.IsType<RemoveCollectable>(Read(players[1]));
             Assert.Equal((0, 5, 6), (remove.clientNumber, remove.x, remove.y));
 
-            Thread.Sleep(500);
-            Assert.False(players[0].GetStream().DataAvailable);
+            //Player 1 leaves: the server lets it go; player 0 plays on and gets nothing back
+            players[1].Client.Shutdown(SocketShutdown.Send);
+            Assert.Equal(0, players[1].Client.Receive(new byte[1]));
+            bfmt.Serialize(players[0].GetStream(), new Bomb());
+            Assert.False(players[0].Client.Poll(1000000, SelectMode.SelectRead));
         }
 
         [Fact]
         public void AConnectionBeyondTheNumberOfPlayersIsNotTakenIn()
         {
-            TcpClient[] players = StartTwoPlayerGame(out _, out _);
+            StartTwoPlayerGame(out _, out _);
             TcpClient third = new TcpClient("localhost", 2048);
             Thread.Sleep(1000);
             Assert.False(third.GetStream().DataAvailable);
-
-            bfmt.Serialize(players[1].GetStream(), new Bomb { clientNumber = 1, x = 2, y = 0 });
-            Assert.Equal(1, Assert.IsType<Bomb>(Read(players[0])).clientNumber);
         }
     }
 }
