@@ -40,47 +40,47 @@ namespace NezBomber.Server
         {
             if(response is Bomb)
             {
-                Bomb response1 = response as Bomb;
+                Bomb bomb = response as Bomb;
 
                 foreach (ClientHandler player in players)
                 {
-                    if (response1.clientNumber != player.myClientNumber)
+                    if (bomb.clientNumber != player.myClientNumber)
                     {
-                        player.Send(response1);
+                        player.Send(bomb);
                     }
                 }
 
-                lock (bombList) bombList.Remove(response1);
+                lock (bombList) bombList.Remove(bomb);
             }
 
             if(response is PlayerPosition)
             {
-                PlayerPosition response1 = response as PlayerPosition;
+                PlayerPosition position = response as PlayerPosition;
 
                 foreach (ClientHandler player in players)
                 {
-                    if (response1.clientNumber != player.myClientNumber)
+                    if (position.clientNumber != player.myClientNumber)
                     {
-                        player.Send(response1);
+                        player.Send(position);
                     }
                 }
 
-                lock (playerPositionList) playerPositionList.Remove(response1);
+                lock (playerPositionList) playerPositionList.Remove(position);
             }
 
             if (response is RemoveCollectable)
             {
-                RemoveCollectable response1 = response as RemoveCollectable;
+                RemoveCollectable remove = response as RemoveCollectable;
 
                 foreach (ClientHandler player in players)
                 {
-                    if (response1.clientNumber != player.myClientNumber)
+                    if (remove.clientNumber != player.myClientNumber)
                     {
-                        player.Send(response1);
+                        player.Send(remove);
                     }
                 }
 
-                lock (collectableList) collectableList.Remove(response1);
+                lock (collectableList) collectableList.Remove(remove);
             }
         }
 
