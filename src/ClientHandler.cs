@@ -22,10 +22,10 @@ namespace NezBomber.Server
 
         public static volatile bool startGame;
 
-        public ClientHandler(TcpClient client, int _clientNumber)
+        public ClientHandler(TcpClient client, int clientNumber)
         {
             myClient = client;
-            myClientNumber = _clientNumber;
+            myClientNumber = clientNumber;
             stream = myClient.GetStream();
         }
 
