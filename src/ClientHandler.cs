@@ -44,7 +44,6 @@ namespace NezBomber.Server
 
         public void Run()
         {
-            NetworkStream ns = myClient.GetStream();
             //Sends startLocations for drawing and bricks for drawing
             Send(NezBomberServer.startLocations);
             Send(NezBomberServer.bricks);
@@ -62,11 +61,11 @@ namespace NezBomber.Server
             while (!end)
             {
                 //Readable with no data once the player has left
-                if (ns.DataAvailable || myClient.Client.Poll(0, SelectMode.SelectRead))
+                if (stream.DataAvailable || myClient.Client.Poll(0, SelectMode.SelectRead))
                 {
                     try
                     {
-                        object obj = bfmt.Deserialize(ns);
+                        object obj = bfmt.Deserialize(stream);
 
                         if(obj is Bomb)
                         {

@@ -107,7 +107,6 @@ namespace NezBomber.Server
                 {
                     //accept a connection request
                     TcpClient client = listener.AcceptTcpClient();
-                    NetworkStream ns = client.GetStream();
 
                     //Checks if players exceeds maxNumOfClients
                     if (clientNumber != maxNumOfClients)
